@@ -47,7 +47,6 @@ public class GameOverWindow : UIWindow
             {
                 best = GameManager.getInstance()._score;
                 _gameoverNewScore.text = best.ToString();
-                PlayerPrefs.SetInt("Leisland_BestScore", best);
                 _best.visible = false;
                 _newBest.visible = true;
             }
@@ -59,9 +58,11 @@ public class GameOverWindow : UIWindow
             }
 
             // Clearing _gameOverDirty makes the count, the restart button and the ad happen once
-            // per game. The ad shows only if one is ready.
+            // per game. The ad shows only if one is ready. The best is saved only now, so the
+            // new-best mark stays for the whole count.
             if (_tweenScore > GameManager.getInstance()._score)
             {
+                PlayerPrefs.SetInt("Leisland_BestScore", best);
                 _tweenScore = 0;
                 _restart.visible = true;
                 GameManager.getInstance()._gameOverDirty = false; 

@@ -1,6 +1,5 @@
 using FairyGUI;
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// 主页脚本

@@ -1,6 +1,5 @@
 using FairyGUI;
 using UnityEngine;
-using DG.Tweening;
 
 //设置界面
 
