@@ -278,7 +278,7 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             now += deltaTime;
-            GameObject[] updating = scene.Where(g => g.activeSelf).ToArray();
+            GameObject[] updating = scene.ToArray();
             MonoBehaviour[] started = starting.ToArray();
             starting.Clear();
             foreach (MonoBehaviour b in started.Where(b => b != null))
@@ -316,12 +316,16 @@ namespace UnityEngine
                     touching.Add((a, b));
                     if (_touching.Contains((a, b)))
                         continue;
-                    foreach (MonoBehaviour m in a.components.OfType<MonoBehaviour>().ToArray())
-                        Send(m, "OnTriggerEnter2D", cb);
-                    foreach (MonoBehaviour m in b.components.OfType<MonoBehaviour>().ToArray())
-                        Send(m, "OnTriggerEnter2D", ca);
+                    Trigger(a, cb);
+                    Trigger(b, ca);
                 }
             _touching = touching;
+        }
+
+        static void Trigger(GameObject g, Collider2D other)
+        {
+            foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToArray())
+                Send(m, "OnTriggerEnter2D", other);
         }
 
         static void Kill(GameObject g)
