@@ -28,8 +28,8 @@ public class EffectSound
             _EffectSound = soundObject.AddComponent<AudioSource>();
             // Kept across scene loads so the source outlives the scene that first played a sound.
             Object.DontDestroyOnLoad(soundObject);
-            _IsOver = false;
         }
+        _IsOver = false;
 
         _EffectSound.clip = clip;
         _EffectSound.loop = false;
