@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using FairyGUI;
 using UnityEngine;
 /// <summary>
@@ -59,18 +60,18 @@ public class BattleUI : UIWindow
             Vector2 pos;
             // Each pending score floats at its boat's world position for 0.75 s, then goes back to
             // the pool.
-            foreach (int score in GameManager.getInstance()._boatScore.Keys)
+            foreach (KeyValuePair<int, Vector3> boat in GameManager.getInstance()._boatScore)
             {
-                pos = GRoot.inst.WorldToLocal(GameManager.getInstance()._boatScore[score]);
+                pos = GRoot.inst.WorldToLocal(boat.Value);
                 GComponent com = ComponentPool.GetFromPool(contentPane, "zhandou", "fenshu_com");
-                com.GetChild("n24").text = score.ToString();
+                com.GetChild("n24").text = boat.Key.ToString();
                 com.SetXY(pos.x, pos.y);
                 new Timer().Start(0.75f, delegate(object obj)
                 {
                     ComponentPool.ReturnToPool(obj as GComponent); 
                 }, com);
             }
-            // Clearing after the loop, never inside it, avoids changing the dictionary during
+            // Clearing after the loop, never inside it, avoids changing the list during
             // enumeration. It also makes each score show only once.
             GameManager.getInstance()._boatScore.Clear();
             //炸弹

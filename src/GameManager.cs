@@ -48,7 +48,7 @@ public class GameManager
             _strike = new StrikeManager();
         }
         _strike.Init();
-        _boatScore = new Dictionary<int, Vector3>();
+        _boatScore = new List<KeyValuePair<int, Vector3>>();
     }
 
 
@@ -157,13 +157,13 @@ public class GameManager
         _dataIsDirty = true;
     }
 
-    public Dictionary<int, Vector3> _boatScore;
+    public List<KeyValuePair<int, Vector3>> _boatScore;
 
     public void AddScore(int score, Vector3 pos)
     {
-        // Entries are keyed by score and drained by BattleUI on each dirty frame. Add throws if
-        // that score value is still pending.
-        _boatScore.Add(score, pos);
+        // Entries pair each score with its boat's position and are drained by BattleUI on each
+        // dirty frame, so two boats of one score sunk together both float.
+        _boatScore.Add(new KeyValuePair<int, Vector3>(score, pos));
         _score += score;
         _dataIsDirty = true;
         _gameOverDirty = true;

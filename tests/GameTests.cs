@@ -159,6 +159,23 @@ public class GameTests
         Assert.Equal(GRoot.inst.WorldToLocal(boat.transform.position).x, label.x);
         Play("wait 0.8");
         Assert.Null(label.parent);
+
+        // Two boats in one lane sink in the same frame, just after a fire sound started: both
+        // score and float, and the fire sound's end cuts neither blast short.
+        WaitFor(() => Tagged("enemyBoat").Length > 0);
+        Game._boatSpawn.Spawn();
+        GameObject[] boats = Tagged("enemyBoat");
+        boats[1].transform.position = new Vector2(0, boats[0].transform.position.y);
+        int each = boats[1].GetComponent<BoatBehav>()._score = boats[0].GetComponent<BoatBehav>()._score;
+        Play("tap", "wait 0.3", "tap", "wait 0.3", "tap");
+        GameObject[] torpedoes = Tagged("bomb");
+        torpedoes[0].transform.position = boats[0].transform.position;
+        torpedoes[1].transform.position = boats[1].transform.position;
+        Play("wait 0.3");
+        Assert.Contains(Engine.scene, g => g.GetComponent<AudioSource>() is AudioSource a && a.isPlaying && a.clip.name == "blash");
+        Play("wait 0.6");
+        Assert.Equal((score + 2 * each).ToString(), Hud("n13").text);
+        Assert.Equal(2, Screen("zhandou_com").children.OfType<GComponent>().Count(c => c.GetChild("n24")?.text == each.ToString()));
     }
 
     [Fact]
