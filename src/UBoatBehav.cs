@@ -4,7 +4,6 @@ public class UBoatBehav : MonoBehaviour
 {
 	public int _score;
 	string _blastAsset = "blast/blast";
-	GameObject _blast;
 	void OnTriggerEnter2D(Collider2D col)
 	{
 		// Only a visible enemy bomb counts. The bomb is removed at once, and the life is lost
@@ -17,12 +16,12 @@ public class UBoatBehav : MonoBehaviour
 	}
 	IEnumerator Dead()
 	{
-		_blast = GameObject.Instantiate(Resources.Load<GameObject>(_blastAsset));
-		_blast.transform.parent = transform;
-		_blast.transform.localPosition = Vector3.zero;
+		GameObject blast = GameObject.Instantiate(Resources.Load<GameObject>(_blastAsset));
+		blast.transform.parent = transform;
+		blast.transform.localPosition = Vector3.zero;
 		AudioSystem.PlayEffect("sound/blash");
 		yield return new WaitForSeconds (0.42f);
-		Destroy (_blast);
+		Destroy (blast);
 
 		GameManager.getInstance ().Hitted ();
 	}
