@@ -30,7 +30,7 @@ public class SettingWindow : UIWindow
 		_soundSwitch = contentPane.GetChild("n5").asButton;
 		_soundSwitch.onTouchEnd.Add(context =>
 			{
-				// A selected toggle means muted: selected gives volume 0, unselected gives 1.
+				// onTouchEnd runs before the click flips the toggle: a selected (sounding) toggle mutes.
 				AudioSystem.SoundVolum = _soundSwitch.selected ? 0 : 1;
 			});
 			
