@@ -60,7 +60,7 @@ public class GameManager
         if (_running) return;
         _saveBoat = 0;
         _score = 0;
-        _life = 3;
+        _life = _lifeMax;
         _isOver = false;
         _dataIsDirty = true;
         _gameOverDirty = true;
@@ -109,7 +109,7 @@ public class GameManager
             _boatSpawn.Update();
             _strike.Update();
             //life recover
-            if (_life < 3)
+            if (_life < _lifeMax)
             {
                 _lifeRecoverTimer += Time.deltaTime;
                 if (_lifeRecoverTimer > _lifeRecoverMaxTime)
