@@ -63,7 +63,7 @@ public class BoatSpawn {
                     // An emptied lane loses its direction, so its next boat may enter from either
                     // side.
                     _Lines[i]._count = 0;
-                    _Lines[i]._right = 0;
+                    _Lines[i]._direction = 0;
                 }
             }
         }
@@ -85,7 +85,7 @@ public class BoatSpawn {
 
             // 0 means the lane is free, -1 means boats enter at the left, 1 means at the right. An
             // occupied lane only takes boats from its own side.
-            switch(_Lines[i]._right)
+            switch(_Lines[i]._direction)
             {
                 case 0:
                     left.Add(i);
@@ -161,11 +161,11 @@ public class BoatSpawn {
             // The direction is claimed only by the first boat in an empty lane.
             if (setDirection != 0)
             {
-                _Lines[index]._right = setDirection;
+                _Lines[index]._direction = setDirection;
             }
 
             float x = leftx;
-            if (_Lines[index]._right == 1)
+            if (_Lines[index]._direction == 1)
             {
                 x = rightx;
             }
@@ -261,7 +261,7 @@ public class BoatLine
 {
     public float _y;
     public int _count;
-    public int _right;
+    public int _direction;
 
     public BoatLine(float y)
     {
