@@ -43,8 +43,7 @@ public class BoatSpawn {
             if(_Lines[i]._y == y)
             {
                 // Lane 0 gets order 11 and lane 9 gets order 2.
-                int depth = maxLine + 1 - i;
-                return depth;
+                return maxLine + 1 - i;
             }
         }
         return spriteOrderDepth;

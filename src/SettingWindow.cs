@@ -51,8 +51,8 @@ public class SettingWindow : UIWindow
 		if (AudioSystem._SettingDirty)
 		{
            
-			_soundSwitch.selected = AudioSystem.SoundVolum == 1 ? true : false;
-			_musicSwitch.selected = AudioSystem.MusicVolum == 1 ? true : false;
+			_soundSwitch.selected = AudioSystem.SoundVolum == 1;
+			_musicSwitch.selected = AudioSystem.MusicVolum == 1;
 			AudioSystem._SettingDirty = false;
 		}
 	}
